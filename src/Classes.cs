@@ -6,6 +6,9 @@ using System.ComponentModel;
 using System.Data.Objects;
 
 [assembly: System.Data.Objects.DataClasses.EdmSchemaAttribute()]
+[assembly: EdmRelationshipAttribute("PelvoRo.DataLogical", "FK_Log_Attachment", "Log", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(PelvoRo.Log), "Attachment", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(PelvoRo.Attachment), true)]
+[assembly: EdmRelationshipAttribute("PelvoRo.DataLogical", "Log_Tag", "Log", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(PelvoRo.Log), "Tag", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(PelvoRo.Tag))]
+[assembly: EdmRelationshipAttribute("PelvoRo.DataLogical", "Self_Tag", "Tag", System.Data.Metadata.Edm.RelationshipMultiplicity.ZeroOrOne, typeof(PelvoRo.Tag), "Tag1", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(PelvoRo.Tag), true)]
 
 namespace PelvoRo
 {

@@ -47,3 +47,19 @@ namespace PelvoRo.DataLogical
         }
     }
 }
+
+namespace PelvoRo.DataLogical
+{
+    /// <summary>
+    /// Stored in Attachment.type as its byte value.
+    /// </summary>
+    public enum AttachmentTypeEnum : byte
+    {
+        其它 = 1,
+        文档 = 2,
+        图片 = 3,
+        照片 = 4,
+        音频 = 5,
+        视频 = 6
+    }
+}

@@ -18,8 +18,8 @@ namespace PelvoRo.View
     public partial class LoginDialog : Window
     {
         private const string HomePageUrl = "http://www.diarysoft.example";
-        private const string ProductPageUrl = "http://www.diarysoft.example/pd.jsp?id=7";
-        private const string DiskUrl = "http://diarysoft-disk.example";
+        internal const string ProductPageUrl = "http://www.diarysoft.example/pd.jsp?id=7";
+        internal const string DiskUrl = "http://diarysoft-disk.example";
 
         /// <summary>
         /// Failed attempts since the last lockout. It is reset only when the countdown ends.

@@ -13,7 +13,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.IO;
 using System.Windows.Media.Imaging;
 using Microsoft.Win32;
@@ -479,13 +479,13 @@ namespace PelvoRo.View
                 // and its resolved path exists on disk. Anything else makes the method scan
                 // forward for the next usable attachment in the same log.
                 if (m_currentPhoto.Current == null || 
-                    m_currentPhoto.Current.type != (byte)AttachmentTypeProvider.AttachmentTypeEnum.Photo && m_currentPhoto.Current.type != (byte)AttachmentTypeProvider.AttachmentTypeEnum.Picture || 
+                    m_currentPhoto.Current.type != (byte)AttachmentTypeEnum.照片 && m_currentPhoto.Current.type != (byte)AttachmentTypeEnum.图片 || 
                     !File.Exists(m_currentPhoto.Current.ResolvedPath))
                 {
                     while (m_currentPhoto.MoveNext())
                     {
-                        if ((m_currentPhoto.Current.type == (byte)AttachmentTypeProvider.AttachmentTypeEnum.Photo ||
-                            m_currentPhoto.Current.type == (byte)AttachmentTypeProvider.AttachmentTypeEnum.Picture) &&
+                        if ((m_currentPhoto.Current.type == (byte)AttachmentTypeEnum.照片 ||
+                            m_currentPhoto.Current.type == (byte)AttachmentTypeEnum.图片) &&
                             File.Exists(m_currentPhoto.Current.ResolvedPath))
                         {
                             break;

@@ -161,8 +161,8 @@ namespace PelvoRo.ViewModel
             {
                 foreach (var item in log.Attachments)
                 {
-                    if (item.type == (byte)Attachment.MultimediaType.photo ||
-                        item.type == (byte)Attachment.MultimediaType.video)
+                    if (item.type == (byte)AttachmentTypeEnum.照片 ||
+                        item.type == (byte)AttachmentTypeEnum.视频)
                         number++;
                 }
             }
@@ -243,8 +243,8 @@ namespace PelvoRo.ViewModel
                 foreach (Log item in m_bufferLogs)
                 {
                     // CanPlay is true when a log has at least one photo or video attachment.
-                    item.CanPlay = item.Attachments.Any(x => x.type == (byte)Attachment.MultimediaType.photo ||
-                                    x.type == (byte)Attachment.MultimediaType.video);
+                    item.CanPlay = item.Attachments.Any(x => x.type == (byte)AttachmentTypeEnum.照片 ||
+                                    x.type == (byte)AttachmentTypeEnum.视频);
                 }
             }
         }
