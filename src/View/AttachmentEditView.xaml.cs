@@ -121,8 +121,8 @@ namespace PelvoRo.View
         #region 批量管理相关询函数
 
         /// <summary>
-        /// The drop-down lists every AttachmentTypeEnum value; ddbAddBatch_Select reads the chosen
-        /// value back from the TextBlock's Tag.
+        /// The drop-down lists every AttachmentTypeEnum value; ddbAddBatch_Select receives the chosen
+        /// value itself as NewValue.
         /// </summary>
         private void ddbAddBatch_Loaded(object sender, RoutedEventArgs e)
         {
@@ -142,10 +142,9 @@ namespace PelvoRo.View
         /// <summary>
         /// 批量添加选择
         /// </summary>
-        private void ddbAddBatch_Select(object sender, RoutedPropertyChangedEventArgs<object> e)
+        private void ddbAddBatch_Select(object sender, RoutedEventArgs e)
         {
-            TextBlock text = e.NewValue as TextBlock;
-            AttachmentTypeEnum type = (AttachmentTypeEnum)text.Tag;
+            AttachmentTypeEnum type = (AttachmentTypeEnum)((RoutedPropertyChangedEventArgs<object>)e).NewValue;
             IEnumerable<string> filePaths = AddAttachments(type);
             m_viewModel.AddAttachments(filePaths, type);
         }
