@@ -46,10 +46,7 @@ namespace PelvoRo.DataLogical
             public String Name { get; set; }
         }
     }
-}
 
-namespace PelvoRo.DataLogical
-{
     /// <summary>
     /// Stored in Attachment.type as its byte value.
     /// </summary>
