@@ -94,8 +94,9 @@ namespace PelvoRo.Component
         }
 
         /// <summary>
-        /// Declared as RoutedEventHandler, so a handler has to cast e to
-        /// RoutedPropertyChangedEventArgs&lt;object&gt; to read NewValue.
+        /// Declared as RoutedEventHandler, so a handler added in code has to cast e to
+        /// RoutedPropertyChangedEventArgs&lt;object&gt; to read NewValue. A handler named in XAML
+        /// is bound with the registered handler type and takes RoutedPropertyChangedEventArgs&lt;object&gt;.
         /// </summary>
         public event RoutedEventHandler Select
         {

@@ -317,7 +317,7 @@ provider=System.Data.SqlServerCe.4.0;provider connection string=
             {
                 foreach (Attachment attachment in Entities.Attachments)
                 {
-                    attachment.path = attachment.path.Replace("WZRZ - 附件", "RenvaZo - 附件");
+                    attachment.path = attachment.path.Replace("WZRZ - 附件", App.DIRPREFIX);
                 }
             }
         }

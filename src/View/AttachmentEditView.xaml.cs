@@ -142,9 +142,9 @@ namespace PelvoRo.View
         /// <summary>
         /// 批量添加选择
         /// </summary>
-        private void ddbAddBatch_Select(object sender, RoutedEventArgs e)
+        private void ddbAddBatch_Select(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            AttachmentTypeEnum type = (AttachmentTypeEnum)((RoutedPropertyChangedEventArgs<object>)e).NewValue;
+            AttachmentTypeEnum type = (AttachmentTypeEnum)e.NewValue;
             IEnumerable<string> filePaths = AddAttachments(type);
             m_viewModel.AddAttachments(filePaths, type);
         }

@@ -566,10 +566,11 @@ namespace PelvoRo.View
         private void Storyboard_CurrentStateInvalidated(object sender, EventArgs e)
         {
             Clock myClock = sender as Clock;
-            if (myClock.CurrentState == ClockState.Stopped)
+            if (myClock.CurrentState == ClockState.Active)
             {
                 // The frame that just received the photo is raised to the running index when its
-                // animation stops, so each new photo ends up above the previous one. The index
+                // animation starts, on the tick after DisplayPhoto has set the frame and the index,
+                // so each new photo ends up above the previous one as its wipe begins. The index
                 // keeps growing and is reset to 0 only when play starts.
                 Panel.SetZIndex(m_currentPhotoFrame, m_imageIndex);
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Data;
 using System.Data.Objects;
 using System.Diagnostics;
 using System.IO;
@@ -644,9 +645,13 @@ namespace PelvoRo.ViewModel
                 case NotifyCollectionChangedAction.Remove:
                     {
                         var atm = e.OldItems[0] as Attachment;
-                        // An attachment with logId 0 was never tied to a saved log, so only the
-                        // entity context needs it left out; no delete is queued for it.
-                        if (atm != null && atm.logId != 0)
+                        // An attachment the context does not track belongs to the unsaved new
+                        // log, so it is only taken out of that log; no delete is queued for it.
+                        if (atm != null && atm.EntityState == EntityState.Detached)
+                        {
+                            SelectedLog.Attachments.Remove(atm);
+                        }
+                        else if (atm != null)
                         {
                             try
                             {

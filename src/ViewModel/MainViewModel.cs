@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlServerCe;
 using System.IO;
 using System.Linq;
@@ -293,7 +294,8 @@ namespace PelvoRo.ViewModel
         public void DeleteSelectedLog(Log log)
         {
             FilterViewModel.FilteredLogs.Remove(log);
-            Z_Connection.Entities.Logs.DeleteObject(log);
+            if (log.EntityState != EntityState.Detached)
+                Z_Connection.Entities.Logs.DeleteObject(log);
         }
 
         #endregion
