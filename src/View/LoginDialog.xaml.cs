@@ -114,7 +114,7 @@ namespace PelvoRo.View
         /// DPAPI with CurrentUser ties the value to this Windows account. Base64 turns the bytes
         /// into a string the settings can store.
         /// </summary>
-        private static string ProtectPassword(string password)
+        internal static string ProtectPassword(string password)
         {
             byte[] data = ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser);
             return Convert.ToBase64String(data);

@@ -62,7 +62,7 @@ namespace PelvoRo.ViewModel
             {
                 // Only the password already used for this session can be remembered; clearing the
                 // flag stores an empty string.
-                PelvoRo.Properties.Settings.Default.loginPassword = value ? Z_Connection.LoginPassword : string.Empty;
+                PelvoRo.Properties.Settings.Default.loginPassword = value ? PelvoRo.View.LoginDialog.ProtectPassword(Z_Connection.LoginPassword) : string.Empty;
                 OnPropertyChanged("IsRemPwd");
             }
         }
