@@ -114,15 +114,16 @@ namespace PelvoRo.Component
         private void PART_ListBox_MouseUp
              (object sender, MouseButtonEventArgs e)
         {
-            // Unchecking the toggle closes the popup through the Unchecked handler.
-            PART_ToggleButton.IsChecked = false;
-
             ListBox lb = sender as ListBox;
             object valItem = lb.SelectedItem;
 
+            // Unchecking the toggle closes the popup through the Unchecked handler, and
+            // PART_Popup_Closed then clears the selection, so the item is read first.
+            PART_ToggleButton.IsChecked = false;
+
             RoutedPropertyChangedEventArgs<object> args;
 
-            if (SelectedValuePath == null)
+            if (SelectedValuePath == null || valItem == null)
             {
                 args = new RoutedPropertyChangedEventArgs<object>(null, valItem);
             }

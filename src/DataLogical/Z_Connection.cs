@@ -93,7 +93,7 @@ provider=System.Data.SqlServerCe.4.0;provider connection string=
                 // The version goes into the context before SaveChanges, so the file copied below
                 // already carries it.
                 WriteData();
-                Entities.SaveChanges();
+                lock (Entities) Entities.SaveChanges();
                 String orginalPath = ApplicationDeployment.CurrentDeployment.DataDirectory + "\\" + "我的日记本.sdf";
                 // A non-empty path means a manual backup and takes precedence over auto-backup; an
                 // existing target file is overwritten.

@@ -87,7 +87,16 @@ namespace PelvoRo.Helper
             }
             finally
             {
-                bm.EndInit();
+                // OnLoad decodes here, so a picture that cannot be decoded also shows the
+                // unknown-attachment icon.
+                try
+                {
+                    bm.EndInit();
+                }
+                catch (Exception)
+                {
+                    bm = new BitmapImage(new Uri(@"../Icons/附件/未知附件.png", UriKind.Relative));
+                }
             }
             return bm;
         }

@@ -74,9 +74,9 @@ namespace PelvoRo.Helper
         {
             bool isChecked = (bool)value;
             int index = (int)parameter;
-            // Unchecking returns -1, so the bound property becomes -1 rather than keeping its old
-            // index.
-            return isChecked ? index : -1;
+            // Unchecking writes nothing back, so the index just set by the newly checked control
+            // stays.
+            return isChecked ? index : Binding.DoNothing;
         }
     }
 

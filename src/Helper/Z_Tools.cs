@@ -77,8 +77,8 @@ namespace PelvoRo.Helper
             if (string.IsNullOrEmpty(pathRoot))
                 return path;
             // A null path throws here once a folder is configured; the prefix match is
-            // culture-sensitive and case-sensitive.
-            if (path.StartsWith(pathRoot))
+            // culture-sensitive and case-sensitive, and needs the backslash after the folder.
+            if (path.StartsWith(pathRoot + "\\"))
             {
                 return "WXLog - 附件"+path.Substring(pathRoot.Length);
             }

@@ -144,6 +144,8 @@ namespace PelvoRo.View
         /// </summary>
         private void ddbAddBatch_Select(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
+            // A release over the list with no item under it reports no value.
+            if (e.NewValue == null) return;
             AttachmentTypeEnum type = (AttachmentTypeEnum)e.NewValue;
             IEnumerable<string> filePaths = AddAttachments(type);
             m_viewModel.AddAttachments(filePaths, type);

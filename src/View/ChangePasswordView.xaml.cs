@@ -35,7 +35,7 @@ namespace PelvoRo.View
 
             try
             {
-                Z_Connection.Entities.SaveChanges();
+                lock (Z_Connection.Entities) Z_Connection.Entities.SaveChanges();
                 // Compacting in place, with an empty destination Data Source, writes the diary
                 // again under the new password.
                 SqlCeEngine engine = new SqlCeEngine(string.Format("Data Source={0}\\{1};Password={2}",

@@ -440,6 +440,8 @@ namespace PelvoRo.View
             Attachment photo = FetchNextPhoto();
             if (photo == null)
             {
+                // Stopped before the modal box, whose message loop would go on running the ticks.
+                m_tmrPhoto.Stop();
                 MessageBox.Show("播放完毕！", "播放照片", MessageBoxButton.OK, MessageBoxImage.Information);
                 StopPlay();
                 return;
@@ -593,10 +595,10 @@ namespace PelvoRo.View
                 Panel.SetZIndex(photoFrame1, 0);
                 m_imageIndex = 0;
 
-                // A stop that started from the same selected log, together with a non-empty
-                // filter, is assumed here, since Current is dereferenced right away.
+                // With no selected log in the filtered list, Current is null: play starts from the
+                // first log when none is selected, and finds no photo when the filter excludes it.
                 m_currentLog = GetFirstLog2Play();
-                m_currentPhoto = m_currentLog.Current.Attachments.GetEnumerator();
+                m_currentPhoto = m_currentLog.Current == null ? Enumerable.Empty<Attachment>().GetEnumerator() : m_currentLog.Current.Attachments.GetEnumerator();
                 Attachment photo = FetchNextPhoto();
                 if (photo == null)
                 {

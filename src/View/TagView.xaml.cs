@@ -8,12 +8,17 @@ namespace PelvoRo.View
     public partial class TagView : Window
     {
         private Tag m_tag;
+        // Name and attribute as the dialog opened with them; a tag kept unchanged matches itself.
+        private readonly string m_oldName;
+        private readonly byte? m_oldAttribute;
 
         public TagView(Tag tag, string action)
         {
             InitializeComponent();
             DataContext = tag;
             m_tag = tag;
+            m_oldName = tag.name;
+            m_oldAttribute = tag.attribute;
             // action becomes the window title.
             Title = action;
         }
@@ -54,7 +59,7 @@ namespace PelvoRo.View
 
         private void btnOK_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            if (CheckExistence(m_tag.name, m_tag.attribute))
+            if ((m_tag.name != m_oldName || m_tag.attribute != m_oldAttribute) && CheckExistence(m_tag.name, m_tag.attribute))
             {
                 MessageBox.Show("已存在相同属性相同名称的标签，请考虑改用其它称呼或者增加描述或标识！", "标签重复错误", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 txtName.Focus();

@@ -74,7 +74,7 @@ namespace PelvoRo.ViewModel
                 if (!string.IsNullOrEmpty(value))
                 {
                     // Pending edits are saved before the lookup by Id.
-                    Z_Connection.Entities.SaveChanges();
+                    lock (Z_Connection.Entities) Z_Connection.Entities.SaveChanges();
 
                     int id = int.Parse(value);
                     m_filteredLogs = Z_Connection.Entities.Logs.Where(l => l.Id == id);
@@ -200,17 +200,18 @@ namespace PelvoRo.ViewModel
         }
 
         /// <summary>
-        /// A cancelled run happens because LoadFilterLogs was called while busy. Restarting here
-        /// runs the latest m_filteredLogs, and IsCalculating stays true until a run finishes
-        /// without cancellation.
+        /// A cancelled run, or one whose query was replaced while it ran, happens because
+        /// LoadFilterLogs was called while busy. Restarting here runs the latest m_filteredLogs,
+        /// and IsCalculating stays true until a run of the latest query finishes or one fails.
         /// </summary>
         private void FilterWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             if (e.Error != null)
             {
                 MessageBox.Show(e.Error.Message, "筛选日志", MessageBoxButton.OK, MessageBoxImage.Error);
+                IsCalculating = false;
             }
-            else if (e.Cancelled == false)
+            else if (e.Cancelled == false && e.Result == m_filteredLogs)
             {
                 ResetFilterLogs(m_bufferLogs);
 
@@ -223,7 +224,7 @@ namespace PelvoRo.ViewModel
 
         /// <summary>
         /// Runs on a worker thread. Cancellation is checked only before the query executes, so a
-        /// run already past this point finishes and its result is applied.
+        /// run already past this point finishes, and its result is dropped if the query changed.
         /// </summary>
         private void FilterWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
@@ -233,12 +234,14 @@ namespace PelvoRo.ViewModel
                 return;
             }
 
+            // The context is shared with the UI thread, which saves through it under the same lock.
+            lock (Z_Connection.Entities)
             if (m_filteredLogs != null)
             {
                 // ToList executes the query here, off the UI thread. m_bufferLogs is handed to the
-                // UI only in RunWorkerCompleted.
-                m_filteredLogs = m_filteredLogs.OrderBy(l => l.date);
-                m_bufferLogs = m_filteredLogs.ToList();
+                // UI only in RunWorkerCompleted, with the query it ran as the result.
+                e.Result = m_filteredLogs;
+                m_bufferLogs = ((IQueryable<Log>)e.Result).OrderBy(l => l.date).ToList();
 
                 foreach (Log item in m_bufferLogs)
                 {
@@ -299,7 +302,7 @@ namespace PelvoRo.ViewModel
         private IQueryable<Log> FilterLogs()
         {
             // Pending edits are saved first, so the database query sees them.
-            Z_Connection.Entities.SaveChanges();
+            lock (Z_Connection.Entities) Z_Connection.Entities.SaveChanges();
 
             IQueryable<Log> logs = Z_Connection.Entities.Logs;
 

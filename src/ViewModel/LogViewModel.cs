@@ -53,6 +53,8 @@ namespace PelvoRo.ViewModel
                 // A new selection forces the next ResetAttachments call to reload from this log.
                 m_isATMLoaded = false;
 
+                // The log left behind stops reporting its edits as the selection's.
+                if (_selectedLog != null) _selectedLog.PropertyChanged -= SelectedLog_PropertyChanged;
                 _selectedLog = value;
                 OnPropertyChanged("SelectedLog");
 
@@ -605,14 +607,14 @@ namespace PelvoRo.ViewModel
                 case "Id":
                 case "logId":
                     {
-                        if (e.PropertyName == "type")
-                        {
-                            OnPropertyChanged("CanPlay");
-                        }
                         break;
                     }
                 default:
                     {
+                        if (e.PropertyName == "type")
+                        {
+                            OnPropertyChanged("CanPlay");
+                        }
                         atm.IsModified = true;
                         break;
                     }

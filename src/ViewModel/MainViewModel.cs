@@ -103,6 +103,7 @@ namespace PelvoRo.ViewModel
                 {
                     NewLog = null;
                 }
+                OnPropertyChanged("NewState");
             }
         }
 
@@ -256,7 +257,7 @@ namespace PelvoRo.ViewModel
             // AddObject runs only here, so an unsaved new log never enters the context unless it
             // is saved.
             Z_Connection.Entities.Logs.AddObject(LogViewModel.SelectedLog);
-            Z_Connection.Entities.SaveChanges();
+            lock (Z_Connection.Entities) Z_Connection.Entities.SaveChanges();
 
             LogViewModel.SelectedLogModified = false;
             NewState = false;

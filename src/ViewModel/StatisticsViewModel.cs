@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Input;
 using System.Data.Objects.DataClasses;
 using PelvoRo.DataLogical;
@@ -333,12 +334,14 @@ namespace PelvoRo.ViewModel
         void SaveWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             // The busy flag is raised here, at the start of the save, and is cleared only when the
-            // counting worker finishes. It stays set for both stages.
+            // counting worker finishes or the save fails. It stays set for both stages.
             IsCalculating = true;
 
             // Pending edits are written first so that the counts below include entries the user
             // has not yet saved.
-            Z_Connection.Entities.SaveChanges();
+            lock (Z_Connection.Entities) Z_Connection.Entities.SaveChanges();
+            // A refresh asked for during the save is honoured: the completion handler saves again.
+            e.Cancel = m_saveWorker.CancellationPending;
         }
 
         /// <summary>
@@ -615,9 +618,14 @@ namespace PelvoRo.ViewModel
         /// <param name="e"></param>
         void SaveWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // When a save ends as cancelled, it is started again so the pending edits are still
-            // written before counting begins.
-            if (e.Cancelled)
+            // A failed save is reported and counting does not start. When a save ends as cancelled,
+            // it is started again so the pending edits are still written before counting begins.
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "统计分析", MessageBoxButton.OK, MessageBoxImage.Error);
+                IsCalculating = false;
+            }
+            else if (e.Cancelled)
             {
                 m_saveWorker.RunWorkerAsync();
             }
@@ -638,7 +646,9 @@ namespace PelvoRo.ViewModel
         void AllWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // This runs when counting finishes. It clears the busy flag for both the save and the
-            // count.
+            // count, and reports a count that failed part way.
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, "统计分析", MessageBoxButton.OK, MessageBoxImage.Error);
             IsCalculating = false;
             // The show-entries commands are enabled only when their lists are not empty. Asking
             // WPF to query CanExecute again makes their buttons reflect the lists that were just
