@@ -584,17 +584,21 @@ namespace PelvoRo.ViewModel
             // CalculateTotal must run first because the later steps divide by TagTotal,
             // AttachmentTotal and LogTotal. If it ran later, those steps would divide by the
             // previous run's totals.
-            CalculateTotal(sender, e);
-            CalculateTag(sender, e);
-            CalculateAttachment(sender, e);
-            CalculateWord(sender, e);
-            CalculateLiterary(sender, e);
-            CalculateLogTag(sender, e);
-            CalculateLogAttachment(sender, e);
-            // The most-used tag lists and longest or richest entries run last. They loop over
-            // entities and issue one query per item, so they are the slowest steps.
-            CalculateMostTag(sender, e);
-            CalculateMostLog(sender, e);          
+            // The context is shared with the UI thread, which saves through it under the same lock.
+            lock (Z_Connection.Entities)
+            {
+                CalculateTotal(sender, e);
+                CalculateTag(sender, e);
+                CalculateAttachment(sender, e);
+                CalculateWord(sender, e);
+                CalculateLiterary(sender, e);
+                CalculateLogTag(sender, e);
+                CalculateLogAttachment(sender, e);
+                // The most-used tag lists and longest or richest entries run last. They loop over
+                // entities and issue one query per item, so they are the slowest steps.
+                CalculateMostTag(sender, e);
+                CalculateMostLog(sender, e);          
+            }
         }
 
         /// <summary>
